@@ -1,0 +1,7 @@
+using GooglePlayGames.BasicApi;
+
+
+public static class GPGSIds
+{
+	public const string event_testevent = "<GPGS_TEST_EVENT_ID>";
+}

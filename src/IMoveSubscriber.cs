@@ -1,0 +1,4 @@
+public interface IMoveSubscriber
+{
+    void HandleMove(GameMove remoteMove);
+}

@@ -1,0 +1,4 @@
+public interface INetworkSubscriber
+{
+    void FoundOpponent(string nickName, int assignedPlayerNumber);
+}

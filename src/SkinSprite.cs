@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SkinSprite
+{
+	public string Name;
+	public Sprite Sprite;
+}

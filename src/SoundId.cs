@@ -1,0 +1,7 @@
+public enum SoundId
+{
+    TilePlacement,
+    ButtonClick,
+    PackOpening,
+    PackError
+}

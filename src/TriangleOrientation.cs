@@ -1,0 +1,5 @@
+public enum TriangleOrientation
+{
+    Up,
+    Down
+}

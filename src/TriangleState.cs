@@ -1,0 +1,7 @@
+public enum TriangleState
+{
+    Empty,
+    Start,
+    Player1,
+    Player2
+}
