@@ -107,12 +107,14 @@ public class CarouselController : MonoBehaviour {
     public void MoveLeft()
     {
         _currentPanel--;
+        RearrangePanels();
         OnPanelChange(-1);
     }
 
     public void MoveRight()
     {
         _currentPanel++;
+        RearrangePanels();
         OnPanelChange(1);
     }
 

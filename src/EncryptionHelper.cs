@@ -74,7 +74,7 @@ public class EncryptionHelper
             {
                 using (CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
                 {
-                    byteCount = cs.Read(original, 0, original.Length);
+                    byteCount = cs.ReadAtLeast(original, original.Length, false);
                     ms.Close();
                     cs.Close();
                 }

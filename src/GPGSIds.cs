@@ -1,4 +1,3 @@
-using GooglePlayGames.BasicApi;
 
 
 public static class GPGSIds

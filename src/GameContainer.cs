@@ -55,7 +55,7 @@ public class GameContainer : MonoBehaviour
             return;
 
         // Neither side glows outside a game. During a game, only the side whose turn it is glows.
-        if (_activeGameController.GetGameState() == GameState.NoGame
+        if (_activeGameController.GetGameState() == GameState.PreGame
             || _activeGameController.GetGameState() == GameState.PostGame)
         {
             Player1Glow.IsGlowing = false;
@@ -204,7 +204,7 @@ public class GameContainer : MonoBehaviour
     /// </summary>
     internal void HandleWin(TriangleState winningPlayer)
     {
-        Player1BorderWidget.SetAnimationLevel(winningPlayer == TriangleState.Player1 ? Skin.SpriteLevel.Win : Skin.SpriteLevel.Loss);
-        Player2BorderWidget.SetAnimationLevel(winningPlayer == TriangleState.Player2 ? Skin.SpriteLevel.Win : Skin.SpriteLevel.Loss);
+        Player1BorderWidget.SetAnimationLevel(winningPlayer == TriangleState.Player1 ? Skin.SpriteLevel.Win : Skin.SpriteLevel.Lose);
+        Player2BorderWidget.SetAnimationLevel(winningPlayer == TriangleState.Player2 ? Skin.SpriteLevel.Win : Skin.SpriteLevel.Lose);
     }
 }

@@ -1,7 +1,4 @@
-using EPOOutline;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
-using Stores;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -179,8 +179,8 @@ public class ScreenNavigator : NavigationScreenBase
 		// column as the current position; otherwise it is queued unless direct-only.
 		if(!AutoNavigating || (isInline(target) && indirectNavigationAllowed(target)))
 		{	
-			AnchorScreen.OnNavigateAway();
-			target.OnNavigatedTo();
+			AnchorScreen.OnNavigateAway.Invoke();
+			target.OnNavigatedTo.Invoke();
 			AnchorScreen = target;
 
 			AutoNavigating = true;

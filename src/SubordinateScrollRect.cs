@@ -44,4 +44,18 @@ public partial class SubordinateScrollRect : ScrollRect
             base.OnEndDrag(eventData);
         routeToParent = false;
     }
+
+    /// <summary>
+    /// Hands the event to every handler of type T on the parents, up to the root.
+    /// </summary>
+    private void DoForParent<T>(Action<T> action) where T : IEventSystemHandler
+    {
+        for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+        {
+            foreach (T handler in parent.GetComponents<T>())
+            {
+                action(handler);
+            }
+        }
+    }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using GooglePlayGames.BasicApi;
 using UnityEngine.Analytics;
 
 namespace AssemblyCSharp
@@ -51,7 +50,7 @@ namespace AssemblyCSharp
 
 		public void SetSkin(Skin skin)
 		{
-			Skin.Player skinPlayer = (BoardTriangle.State == TriangleState.Player2) ? Skin.Player.Player2 : Skin.Player.Player1;
+			Skin.Player skinPlayer = (BoardTriangle.State == TriangleState.Player2) ? Skin.Player.Black : Skin.Player.White;
 			MyWidget.Init(skin, skinPlayer, MyWidget.ForceFullTile, BoardTriangle.Orientation);
 		}
 
