@@ -307,6 +307,7 @@ public class ScreenNavigator : NavigationScreenBase
 						ScreenScrollRect.velocity = Vector2.zero;
 						if(AutoNavigating)
 						{	AutoNavigating = false;
+							ScreenScrollRect.enabled = true;
 							// Finishing one automatic move starts the next queued target, if any.
 							if(AutoNavigationQueue.Count > 0)
 							{	AutoNavigateTo(AutoNavigationQueue.Dequeue());
