@@ -85,10 +85,10 @@ public static class Commands
         switch (c)
         {
             case Text t: return "\"" + t.text + "\"";
-            case TriangleWidget w when w.MySkin != null:
+            case TriangleWidget w when w.MySkin != null && w.GetComponent<InGameTriangleTile>() == null:
                 var texture = w.TheImage.texture;
                 return "skin " + w.MySkin.Name + ", texture " + (string.IsNullOrEmpty(texture?.name) ? "sheet " + texture?.width + "x" + texture?.height : texture.name);
-            case InGameTriangleTile tile: return "tile " + tile.BoardTriangle.BoardLocation + " " + tile.BoardTriangle.State;
+            case InGameTriangleTile tile: return "tile " + tile.BoardTriangle.BoardLocation + " " + tile.BoardTriangle.State + ", skin " + tile.MyWidget.MySkin?.Name;
             case CanvasGroup g: return "alpha " + g.alpha.ToString("0.##", CultureInfo.InvariantCulture);
             case GlowManager glow when glow.IsGlowing: return "glows";
             case Animator a when a.LastTrigger != null || a.TrueBools.Any():

@@ -326,11 +326,11 @@ public class GameController : MonoBehaviour
     {
         // Runs only from a tile's OnPlace once the model has a WinningMove, so WinningMove is
         // non-null below.
+        Winner = GameBoard.WinningMove.WinningPlayer.ToString();
+
         Container.GameOver();
 
         currentGameState = GameState.PostGame;
-
-        Winner = GameBoard.WinningMove.WinningPlayer.ToString();
 
         Container.HandleWin(GameBoard.WinningMove.WinningPlayer);
 

@@ -40,6 +40,6 @@ static class Game
     public static void Place(int x, int y)
     {
         Simulator.Tap(Tile(x, y).gameObject);
-        Simulator.Wait(0.7);
+        Simulator.Wait(0.8);
     }
 }

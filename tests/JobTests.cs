@@ -48,6 +48,7 @@ public class JobTests
         Assert.Null(GameObject.Find("DuelGameOver"));
         Game.Place(1, 1);
 
+        Assert.Equal(6, Game.Get<AudioSource>("SoundPlayer").Played.Count(s => s == "SFX_Tile_Place"));
         Assert.Equal(TriangleState.Player1, Game.Tile(1, 0).BoardTriangle.State);
         Assert.Equal(TriangleState.Player2, Game.Tile(-1, 0).BoardTriangle.State);
         Assert.Equal("Player1", UnityEngine.Object.FindObjectOfType<GameController>().Winner);
@@ -76,7 +77,7 @@ public class JobTests
             int placed = board.Tiles.Count(t => t.State == TriangleState.Player2);
             var open = board.Tiles.First(t => t.State == TriangleState.Empty);
             Game.Place(open.BoardLocation.X, open.BoardLocation.Y);
-            if (!board.IsGameOver) Simulator.Wait(1.3);
+            if (!board.IsGameOver) Simulator.Wait(1.5);
             Assert.True(board.IsGameOver || board.Tiles.Count(t => t.State == TriangleState.Player2) == placed + 1);
         }
         Simulator.Wait(0.5);
