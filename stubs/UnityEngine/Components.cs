@@ -35,11 +35,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
     }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
     {
         Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         public void SetColor(string name, Color color) { _colors[name] = color; }
-        public Color GetColor(string name) { return _colors.TryGetValue(name, out var c) ? c : Color.white; }
 
         protected override Object MemberwiseCopy()
         {

@@ -87,7 +87,6 @@ namespace UnityEngine
         {
             get { return _active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public GameObject gameObject { get { return this; } }
 
         public void SetActive(bool value)
         {
@@ -191,7 +190,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) { localEulerAngles += eulers; }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public void SetAsFirstSibling() { Move(0); }
         public void SetAsLastSibling() { Move(_parent == null ? 0 : _parent.children.Count - 1); }
