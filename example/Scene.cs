@@ -1,4 +1,3 @@
-using System;
 using AssemblyCSharp;
 using DigitalRubyShared;
 using UnityEngine;
@@ -42,9 +41,8 @@ public static class Scene
         return t;
     }
 
-    static CanvasGroup MakeHidden(string name, Transform parent)
+    static CanvasGroup Hide(CanvasGroup group)
     {
-        var group = Make<CanvasGroup>(name, parent);
         group.alpha = 0;
         group.interactable = group.blocksRaycasts = false;
         return group;
@@ -89,7 +87,7 @@ public static class Scene
     {
         // system objects
         var common = Make<CommonGameState>("CommonGameState");
-        var rest = Make<RestApiHelper>("RestApiHelper");
+        Make<RestApiHelper>("RestApiHelper");
         var username = Make<UsernameHelper>("UsernameHelper");
         Make<MainThread>("MainThread");
         Make<SkinResource>("SkinResource");
@@ -153,7 +151,7 @@ public static class Scene
         var settings = Make<SettingsHandler>("Settings", home.transform);
         settings.SettingsText = MakeText("VersionText", settings.transform);
         settings.background = Make<Animator>("SettingsBackground", settings.transform);
-        var settingsPanel = MakeHidden("SettingsPanel", settings.transform);
+        var settingsPanel = Hide(Make<CanvasGroup>("SettingsPanel", settings.transform));
         var purchasing = Make<Purchasing>("Purchasing", shop.transform);
         settings.RestorePurchaseButton = MakeButton("SettingsRestoreButton", settingsPanel.transform, purchasing.RestorePurchase);
         MakeButton("SettingsButton", home.transform, settings.SetButtonStatuses, settings.ToggleVisibility, () => settings.MakeSubPanelVisible(settingsPanel));
@@ -165,7 +163,7 @@ public static class Scene
 
         var daily = Make<DailyPackScript>("DailyPack", home.transform);
         daily.handler = settings;
-        daily.rewardPanel = MakeHidden("RewardPanel", home.transform);
+        daily.rewardPanel = Hide(Make<CanvasGroup>("RewardPanel", home.transform));
         var rewards = daily.rewardPanel.gameObject.AddComponent<RewardsDisplayController>();
         rewards.RewardsGroup = daily.rewardPanel;
         MakeText("RewardText", rewards.transform, "DAILY PACK!");
@@ -211,9 +209,7 @@ public static class Scene
         populator.Skins = populator.CollectionScreenContent;
 
         var preview = Make<PreviewScreen>("Preview", collection.transform);
-        var previewGroup = preview.gameObject.AddComponent<CanvasGroup>();
-        previewGroup.alpha = 0;
-        previewGroup.blocksRaycasts = false;
+        Hide(preview.gameObject.AddComponent<CanvasGroup>());
         preview.SkinName = MakeText("PreviewName", preview.transform).gameObject;
         preview.FamilyName = MakeText("PreviewFamily", preview.transform);
         preview.PreviewWidget = AddWidget(Make("PreviewWidget", preview.transform), maskUp, maskDown);
@@ -272,9 +268,7 @@ public static class Scene
         MakeButton("PackIcon", counter.transform, () => counter.SimulateClick(openPack));
 
         var opened = Make<PackContentsDisplayHelper>("OpenedPack", shop.transform);
-        var openedGroup = opened.gameObject.AddComponent<CanvasGroup>();
-        openedGroup.alpha = 0;
-        openedGroup.blocksRaycasts = false;
+        Hide(opened.gameObject.AddComponent<CanvasGroup>());
         counter.OpenedPackAnimator = opened.gameObject.AddComponent<Animator>();
         opened._displays = new PackTile[4];
         for (int i = 0; i < 4; i++)
