@@ -63,7 +63,10 @@ public static class Commands
     static GenericScreen ScreenOf(Transform t)
     {
         for (; t != null; t = t.parent)
-            if (t.GetComponent<GenericScreen>() != null) return t.GetComponent<GenericScreen>();
+        {
+            var screen = t.GetComponent<GenericScreen>();
+            if (screen != null) return screen;
+        }
         return null;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AssemblyCSharp;
@@ -294,11 +295,12 @@ public class JobTests
         Game.Start();
         var music = Game.Get<AudioSource>("BackgroundMusicLooper");
         Assert.Equal("Triangulate", music.clip.name);
-        var start = new[] { "Bouncer", "Floater", "Spinner", "BitRunner" }.Select(n => (Game.Find(n).transform.localPosition, Game.Find(n).transform.localEulerAngles)).ToList();
+        Func<List<(Vector3, Vector3)>> poses = () => new[] { "Bouncer", "Floater", "Spinner", "BitRunner" }.Select(n => (Game.Find(n).transform.localPosition, Game.Find(n).transform.localEulerAngles)).ToList();
+        var start = poses();
         Simulator.Wait(2.3);
         Assert.Equal(2, music.Played.Count);
         Assert.NotEqual("Triangulate", music.Played[1]);
-        var now = new[] { "Bouncer", "Floater", "Spinner", "BitRunner" }.Select(n => (Game.Find(n).transform.localPosition, Game.Find(n).transform.localEulerAngles)).ToList();
+        var now = poses();
         Assert.All(Enumerable.Range(0, 4), i => Assert.NotEqual(start[i], now[i]));
 
         var glow = Game.Get<Image>("PreviewGlow");
