@@ -181,6 +181,8 @@ public class GameContainer : MonoBehaviour
     {
         _activeGameController = UnityEngine.Object.Instantiate(GameControllerPrefab, transform);
         _activeGameController.Init(this);
+        Player1BorderWidget.SetAnimationLevel(Skin.SpriteLevel.Idle);
+        Player2BorderWidget.SetAnimationLevel(Skin.SpriteLevel.Idle);
         this.gameType = GameType.Robot;
 
         AnalyticsEvent.Custom("robot_game_start");

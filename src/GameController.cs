@@ -106,10 +106,11 @@ public class GameController : MonoBehaviour
         }
         _tiles.Clear();
 
-        // Start creates the highlight only once, so after Cleanup HandleWin has no highlight to
-        // use unless this object is started again.
+        // Start runs only once, so a new highlight is made here for the next game's HandleWin.
         Destroy(_winHighlight.gameObject);
         _winHighlight = null;
+        Start();
+        _activeAnimations.Clear();
 
         Container.Reset();
 

@@ -56,9 +56,9 @@ public class GlowManager : MonoBehaviour
         //r is the relative range
         float r = 1.0f - AlphaMin;
 
-        //Sin is +/-1 so rRange is the relative range above and below, sin only brings it back down 1/2 of range
+        //Sin is +/-1, so (Sin + 1) / 2 runs 0 to 1 across the relative range
         //AlphaMin has to be added back in
-        float alpha = (Mathf.Sin(sinStep) * r / 2.0f + AlphaMin);
+        float alpha = ((Mathf.Sin(sinStep) + 1.0f) * r / 2.0f + AlphaMin);
 
         foreach (Image image in GlowableImages)
         {

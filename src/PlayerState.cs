@@ -73,6 +73,7 @@ public class PlayerState
             try
             {
                 string json = CommonGameState.Instance.Decrypt(File.ReadAllText(_saveFileName));
+                newData = !json.StartsWith("{");
 
                 if (json.StartsWith("{"))
                 {
@@ -82,6 +83,7 @@ public class PlayerState
             catch (System.Exception ex)
             {
                 Debug.Log("Loading player data error: " + ex.Message);
+                newData = true;
             }
         }
         else

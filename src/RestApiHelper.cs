@@ -75,14 +75,15 @@ public class RestApiHelper : MonoBehaviour
         {
             // dig to the object data
             GetBlobResponse response = Newtonsoft.Json.JsonConvert.DeserializeObject<GetBlobResponse>(request.downloadHandler.text);
-            string cringe = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(response.Values[0]);
-            PlayerData data = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(cringe);
 
             if (response.Count > 0)
             {
+                string cringe = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(response.Values[0]);
+                PlayerData data = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(cringe);
                 PlayerState.Instance.SetData(data);
             }
         }
+        request.Dispose();
     }
 
     internal void SaveUserData(string userId, PlayerData data)
@@ -128,5 +129,6 @@ public class RestApiHelper : MonoBehaviour
         {
             Debug.Log("Request response: " + request.downloadHandler.text);
         }
+        request.Dispose();
     }
 }

@@ -178,12 +178,12 @@ public class RobotPlayer : BaseGamePlayer
                 foreach (BoardTriangle nextSpotTriangle in nextTurnIndicies)
                 {
                     //If any of these open tiles spot the opponents turn them into a winning move, it's a bad move
-                    if (_gameModel.GetWinningMove(nextSpotTriangle.BoardLocation, nextSpotTriangle.Orientation, playerOpponent) != null)
+                    if (clone.GetWinningMove(nextSpotTriangle.BoardLocation, nextSpotTriangle.Orientation, playerOpponent) != null)
                     {
                         count = -1;
                         break;
                     }
-                    else if (_gameModel.GetWinningMove(nextSpotTriangle.BoardLocation, nextSpotTriangle.Orientation, PlayerNumber) != null)
+                    else if (clone.GetWinningMove(nextSpotTriangle.BoardLocation, nextSpotTriangle.Orientation, PlayerNumber) != null)
                     {
                         //If we can pick up turns in the clone board after this move, this is called a set up move
                         count++;

@@ -283,12 +283,12 @@ public class ScreenNavigator : NavigationScreenBase
 					else if(disp.y > 0 && Math.Abs(disp.y) > Math.Abs(disp.x))
 					{
 						newX = targetPos.x;
-						newY = AnchorScreen.canMoveUp ? Math.Min(targetPos.y + ViewPortRect.height, newY) : targetPos.y;
+						newY = AnchorScreen.canMoveUp ? Math.Max(targetPos.y - ViewPortRect.height, newY) : targetPos.y;
 					}
 					else if (disp.y < 0 && Math.Abs(disp.y) > Math.Abs(disp.x))
 					{
 						newX = targetPos.x;
-						newY = AnchorScreen.canMoveDown ? Math.Max(targetPos.y - ViewPortRect.height, newY) : targetPos.y;
+						newY = AnchorScreen.canMoveDown ? Math.Min(targetPos.y + ViewPortRect.height, newY) : targetPos.y;
 					}
 
 					if (!float.IsNaN(newX) && !float.IsNaN(newY))

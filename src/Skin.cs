@@ -65,7 +65,7 @@ public class Skin
 
         rawImage.texture = level != SpriteLevel.None ?
             _textures[animationLevel] :
-            Resources.Load<Texture2D>("TriangleTools\\Tile_Unknown");
+            Resources.Load<Texture2D>("TriangleTools/Tile_Unknown");
 
         int frameOffset = currentFrame;
 
@@ -152,7 +152,7 @@ public class Skin
         }
 
         int spriteSize = _frameData.GetFrameSize(level);
-        string blobName = string.Format(@"SkinAssets\{0}\{0}_{1}", Name, level);
+        string blobName = string.Format("SkinAssets/{0}/{0}_{1}", Name, level);
         TextAsset blob = Resources.Load<TextAsset>(blobName);
 
         if (!blob)

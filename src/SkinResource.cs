@@ -36,7 +36,7 @@ public class SkinResource : MonoBehaviour
     {
         if (_skins == null)
         {
-            TextAsset[] dataBlobs = Resources.LoadAll<TextAsset>(@"SkinAssets\TileData");
+            TextAsset[] dataBlobs = Resources.LoadAll<TextAsset>("SkinAssets/TileData");
 
             _skins = new Dictionary<string, Skin>(System.StringComparer.OrdinalIgnoreCase);
 

@@ -157,7 +157,7 @@ public class TriangleWidget : MonoBehaviour
         _animationSets = MySkin.GetAnimationSets(level);
         _currentSet = _animationSets[_rand.Next(_animationSets.Length)];
         _currentFrame = _currentSet.StartFrame;
-        _nextFrameTime = Time.unscaledDeltaTime;
+        _nextFrameTime = Time.unscaledTime;
         if(level == Skin.SpriteLevel.Idle)
         {
             _nextFrameTime += (float)_rand.NextDouble() * 5;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using AssemblyCSharp;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -68,6 +69,8 @@ public class JobTests
     {
         Game.Start();
         Game.Run("swipe up", "wait 1", "tap RobotStartButton", "wait 2");
+        var level = typeof(TriangleWidget).GetField("_animationLevel", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.All(new[] { "RobotPlayer1Widget", "RobotPlayer2Widget" }, w => Assert.Equal(Skin.SpriteLevel.Idle, level.GetValue(Game.Get<TriangleWidget>(w))));
         var controller = UnityEngine.Object.FindObjectOfType<GameController>();
         var board = controller.GameBoard;
         for (int moves = 0; !board.IsGameOver && moves < 40; moves++)
@@ -196,6 +199,13 @@ public class JobTests
         PlayerState.Instance.PackCount = 7;
         Simulator.Quit();
         File.Delete(SaveFile);
+        Game.Start(false);
+        Simulator.Frame();
+        Assert.Equal(7, PlayerState.Instance.PackCount);
+
+        // a partly written save file: the data comes back from the server too
+        Simulator.Quit();
+        File.WriteAllText(SaveFile, File.ReadAllText(SaveFile).Substring(0, 40));
         Game.Start(false);
         Simulator.Frame();
         Assert.Equal(7, PlayerState.Instance.PackCount);

@@ -41,6 +41,27 @@ public class RuleTests
         Assert.Equal(owner == TriangleState.Player2, board.IsGameOver);
     }
 
+    [Fact]
+    public void TheRobotPicksAMoveThatSetsUpItsWinOnTheBoardAfterIt()
+    {
+        Game.Start();
+        var board = new GameBoard(6, 5);
+        var start = board.OpenTileSpot(At(0, 0));
+        start.State = TriangleState.Start;
+        board.SpawnAdjacentTiles(start);
+        board.OpenTileSpot(At(1, 1));
+        board.OpenTileSpot(At(2, 0));
+        board.CurrentPlayer = TriangleState.Player2;
+        var robot = new RobotPlayer("robot", board, TriangleState.Player2);
+        typeof(RobotPlayer).GetField("_robotLevel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(robot, int.MaxValue);
+        for (int i = 0; i < 10; i++)
+        {
+            robot.NotifyMove(0, 0, TriangleState.Player1);
+            var picked = (BoardTriangle)typeof(RobotPlayer).GetField("_pickedMove", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(robot);
+            Assert.Contains(picked.BoardLocation, new[] { At(1, 1), At(2, 0) });
+        }
+    }
+
     static Skin[] Skins(params (string name, Skin.SkinRarity rarity)[] skins)
     {
         return skins.Select(s => new Skin { Name = s.name, Rarity = s.rarity }).ToArray();

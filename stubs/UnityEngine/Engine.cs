@@ -117,10 +117,10 @@ namespace UnityEngine
     {
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-        /// <summary>Either slash as separator, any file ending; null when nothing is there.</summary>
+        /// <summary>Forward slashes only, as in Unity; any file ending; null when nothing is there.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            string full = Path.Combine(Root, path.Replace('\\', '/'));
+            string full = Path.Combine(Root, path);
             string dir = Path.GetDirectoryName(full);
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault() : null;
             return file == null ? null : (T)LoadFile(file, typeof(T));
@@ -128,7 +128,7 @@ namespace UnityEngine
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string dir = Path.Combine(Root, path.Replace('\\', '/'));
+            string dir = Path.Combine(Root, path);
             return Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f).Select(f => (T)LoadFile(f, typeof(T))).ToArray() : new T[0];
         }
 

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
         internal UnityWebRequestAsyncOperation() { isDone = true; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         readonly string _method;
         readonly string _url;
@@ -39,6 +39,7 @@ namespace UnityEngine.Networking
         public bool isHttpError { get { return responseCode >= 400; } }
 
         public void SetRequestHeader(string name, string value) { _headers[name] = value; }
+        public void Dispose() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
