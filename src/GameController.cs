@@ -108,7 +108,6 @@ public class GameController : MonoBehaviour
 
         // Start runs only once, so a new highlight is made here for the next game's HandleWin.
         Destroy(_winHighlight.gameObject);
-        _winHighlight = null;
         Start();
         _activeAnimations.Clear();
 

@@ -75,7 +75,7 @@ public class PlayerState
                 string json = CommonGameState.Instance.Decrypt(File.ReadAllText(_saveFileName));
                 newData = !json.StartsWith("{");
 
-                if (json.StartsWith("{"))
+                if (!newData)
                 {
                     _data = JsonConvert.DeserializeObject<PlayerData>(json);
                 }

@@ -4,7 +4,7 @@ using Xunit;
 public class GameBoardTests
 {
     /// <summary>A board as GameController starts it: the start tile at (0,0) with its neighbours open.</summary>
-    static GameBoard NewBoard()
+    internal static GameBoard NewBoard()
     {
         var board = new GameBoard(6, 5);
         var start = board.OpenTileSpot(new TriangleCoordinate(0, 0));

@@ -19,10 +19,7 @@ public class RuleTests
     public void TheRobotTakesItsWinningSpotElseBlocksTheOpponents(TriangleState owner)
     {
         Game.Start();
-        var board = new GameBoard(6, 5);
-        var start = board.OpenTileSpot(At(0, 0));
-        start.State = TriangleState.Start;
-        board.SpawnAdjacentTiles(start);
+        var board = GameBoardTests.NewBoard();
         board.OpenTileSpot(At(1, 1)).State = owner;
         board.OpenTileSpot(At(2, 0));
         if (owner == TriangleState.Player2)
@@ -45,20 +42,17 @@ public class RuleTests
     public void TheRobotPicksAMoveThatSetsUpItsWinOnTheBoardAfterIt()
     {
         Game.Start();
-        var board = new GameBoard(6, 5);
-        var start = board.OpenTileSpot(At(0, 0));
-        start.State = TriangleState.Start;
-        board.SpawnAdjacentTiles(start);
+        var board = GameBoardTests.NewBoard();
         board.OpenTileSpot(At(1, 1));
         board.OpenTileSpot(At(2, 0));
         board.CurrentPlayer = TriangleState.Player2;
         var robot = new RobotPlayer("robot", board, TriangleState.Player2);
         typeof(RobotPlayer).GetField("_robotLevel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(robot, int.MaxValue);
+        var picked = typeof(RobotPlayer).GetField("_pickedMove", BindingFlags.NonPublic | BindingFlags.Instance);
         for (int i = 0; i < 10; i++)
         {
             robot.NotifyMove(0, 0, TriangleState.Player1);
-            var picked = (BoardTriangle)typeof(RobotPlayer).GetField("_pickedMove", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(robot);
-            Assert.Contains(picked.BoardLocation, new[] { At(1, 1), At(2, 0) });
+            Assert.Contains(((BoardTriangle)picked.GetValue(robot)).BoardLocation, new[] { At(1, 1), At(2, 0) });
         }
     }
 
