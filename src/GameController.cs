@@ -29,7 +29,7 @@ public class GameController : MonoBehaviour
     private float _scaleFactor = 100;
 
     //This is our current scale factor
-    private float _currentScale = 1;
+    private float _currentScale = TriangleSize.StartingScale;
 
     //The current displacement of our viewport in XY space
     private Vector3 _currentDisplacement = new Vector3(0, 0, 0);
@@ -113,7 +113,7 @@ public class GameController : MonoBehaviour
 
         Container.Reset();
 
-        _currentScale = 1;
+        _currentScale = TriangleSize.StartingScale;
         _currentDisplacement = new Vector3(0, 0, 0);
         // With no tiles left the bounds are only the fixed margins, and the scale is already 1, so
         // no zoom-out animation is queued.
@@ -138,7 +138,7 @@ public class GameController : MonoBehaviour
 
         _tiles.Clear();
 
-        _currentScale = 1;
+        _currentScale = TriangleSize.StartingScale;
         transform.localScale = new Vector3(_currentScale, _currentScale, 0);
 
         TriangleCoordinate centerCoord = new TriangleCoordinate(0, 0);
@@ -257,7 +257,7 @@ public class GameController : MonoBehaviour
         tile.transform.SetParent(gameObject.transform, false);
         // Each step in X moves half a tile width and each step in Y moves a row of height 1.73
         // (about sqrt 3); at _scaleFactor 100, coordinate (2,1) sits at (200, 173).
-        tile.transform.localPosition = tile.transform.localPosition + new Vector3(tileSpot.BoardLocation.X * 1f, tileSpot.BoardLocation.Y * 1.73f, 0) * _scaleFactor;
+        tile.transform.localPosition = tile.transform.localPosition + new Vector3(tileSpot.BoardLocation.X * TriangleSize.HalfWidth, tileSpot.BoardLocation.Y * TriangleSize.Height, 0) * _scaleFactor;
 
         tile.transform.localScale = new Vector2(_scaleFactor / 2, _scaleFactor / 2);
         tile.name = "Tile_" + _tilesCreated;
@@ -443,8 +443,8 @@ public class GameController : MonoBehaviour
         maxX = maxX + 2 * _scaleFactor;
 
         //In this situation, minX and Y are bad as 0 we will assume we need to be larger
-        minY = minY - 1.73f * _scaleFactor;
-        maxY = maxY + 1.73f * _scaleFactor;
+        minY = minY - TriangleSize.Height * _scaleFactor;
+        maxY = maxY + TriangleSize.Height * _scaleFactor;
 
 
         float displayWidthNeeded = maxX - minX;

@@ -63,12 +63,12 @@ namespace AssemblyCSharp
             if (player == TriangleState.Player1)
             {
                 _rectTransform.localPosition = new Vector2(canvasWidth / 2 + 0.5f, canvasHeight / 2 + 0.865f);
-                stageOneDestination = new Vector2(canvasWidth / 2 * 0.9f, (canvasHeight / 2 - 1.73f) * 0.9f);
+                stageOneDestination = new Vector2(canvasWidth / 2 * 0.9f, (canvasHeight / 2 - TriangleSize.Height) * 0.9f);
             }
             else
             {
                 _rectTransform.localPosition = new Vector2(-canvasWidth / 2 - 0.5f, -canvasHeight / 2 - 0.865f);
-                stageOneDestination = new Vector2(-canvasWidth / 2 * 0.9f, (-canvasHeight / 2 + 1.73f) * 0.9f);
+                stageOneDestination = new Vector2(-canvasWidth / 2 * 0.9f, (-canvasHeight / 2 + TriangleSize.Height) * 0.9f);
 
             }
 
