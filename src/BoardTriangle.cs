@@ -23,8 +23,8 @@ public class BoardTriangle
         BoardLocation = coordinate;
 
         //if the coords add up to an even number this is up. if they are an odd number, it is down
-        bool xIsEven = (BoardLocation.X + BoardLocation.Y) % 2 == 0;
-        Orientation = xIsEven ? TriangleOrientation.Up : TriangleOrientation.Down;
+        bool sumIsEven = (BoardLocation.X + BoardLocation.Y) % 2 == 0;
+        Orientation = sumIsEven ? TriangleOrientation.Up : TriangleOrientation.Down;
 
         _state = startingState;
     }

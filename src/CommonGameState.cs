@@ -8,7 +8,7 @@ public class CommonGameState : MonoBehaviour
     static string key3 = "KEY_PART_3_BLAH";
     static string key4 = "KEY_PART_4_BLAH";
 
-    private static string stuff = (key1.Replace("BLAH", "PLACEHOLDER_A") + key2.Replace("BLAH", "PLACEHOLDER_B") + key3.Replace("BLAH", "PLACEHOLDER_C") + key4.Replace("BLAH", "PLACEHOLDER_D"));
+    private static string secret = (key1.Replace("BLAH", "PLACEHOLDER_A") + key2.Replace("BLAH", "PLACEHOLDER_B") + key3.Replace("BLAH", "PLACEHOLDER_C") + key4.Replace("BLAH", "PLACEHOLDER_D"));
 
     public static CommonGameState Instance;
 
@@ -28,7 +28,7 @@ public class CommonGameState : MonoBehaviour
     void OnEnable()
     {
         Instance = this;
-        _encryption = new EncryptionHelper(SystemInfo.deviceUniqueIdentifier, stuff);
+        _encryption = new EncryptionHelper(SystemInfo.deviceUniqueIdentifier, secret);
     }
 
     // Update is called once per frame

@@ -24,12 +24,12 @@ public class PackCounterScript : MonoBehaviour
 	}
 
 	private string DisplayPackNumber()
-	{	string clicksRemaining = ""+PlayerState.Instance.PackCount;
+	{	string packCountText = ""+PlayerState.Instance.PackCount;
 		// Counts above 99 show as "99+".
 		if(PlayerState.Instance.PackCount > 99)
-		{	clicksRemaining = "99+";
+		{	packCountText = "99+";
 		}
-		return (clicksRemaining);
+		return (packCountText);
 	}
 
 	public void AddPacks(int n)

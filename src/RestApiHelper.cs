@@ -78,8 +78,8 @@ public class RestApiHelper : MonoBehaviour
 
             if (response.Count > 0)
             {
-                string cringe = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(response.Values[0]);
-                PlayerData data = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(cringe);
+                string playerDataJson = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(response.Values[0]);
+                PlayerData data = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(playerDataJson);
                 PlayerState.Instance.SetData(data);
             }
         }

@@ -28,7 +28,7 @@ public class RobotPlayer : BaseGamePlayer
     /// </summary>
     private class MoveTracker
     {
-        private System.Collections.Generic.List<BoardTriangle> _winngingMoves = new System.Collections.Generic.List<BoardTriangle>(30);
+        private System.Collections.Generic.List<BoardTriangle> _winningMoves = new System.Collections.Generic.List<BoardTriangle>(30);
         private System.Collections.Generic.List<BoardTriangle> _goodMoves = new System.Collections.Generic.List<BoardTriangle>(30);
         private System.Collections.Generic.List<BoardTriangle> _indeterminantMoves = new System.Collections.Generic.List<BoardTriangle>(30);
         private System.Collections.Generic.List<BoardTriangle> _badMoves = new System.Collections.Generic.List<BoardTriangle>(30);
@@ -42,7 +42,7 @@ public class RobotPlayer : BaseGamePlayer
 
         public void Clear()
         {
-            _winngingMoves.Clear();
+            _winningMoves.Clear();
             _goodMoves.Clear();
             _indeterminantMoves.Clear();
             _badMoves.Clear();
@@ -65,10 +65,10 @@ public class RobotPlayer : BaseGamePlayer
 
             // Top buckets are taken unless a mistake is rolled; the lower two are taken only when
             // a mistake is rolled, so with a zero chance they are skipped and null comes back.
-            if (_winngingMoves.Count > 0 && !IsThisADumbMove())
+            if (_winningMoves.Count > 0 && !IsThisADumbMove())
             {
                 // Always the first winning spot found, not a random one.
-                return _winngingMoves[0];
+                return _winningMoves[0];
             }
             if (_goodMoves.Count > 0 && !IsThisADumbMove())
             {
@@ -87,7 +87,7 @@ public class RobotPlayer : BaseGamePlayer
 
         internal void AddWinningMove(BoardTriangle move)
         {
-            _winngingMoves.Add(move);
+            _winningMoves.Add(move);
         }
 
         internal void AddGoodMove(BoardTriangle move)

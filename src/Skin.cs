@@ -121,7 +121,7 @@ public class Skin
 
 
     // legacy, loading textures is limited to a single resource fetch
-    #region hmmm
+    #region Textures
     public void LoadInitialSprites(TileFrameData frameData)
     {
         _frameData = frameData;
