@@ -272,8 +272,7 @@ public class GameController : MonoBehaviour
             // Assumes the prefab collider has exactly three points; more would overflow this
             // array.
             Vector2[] newPoints = new Vector2[3];
-            int i;
-			for (i = 0; i < collider.points.Length; i++)
+            for (int i = 0; i < collider.points.Length; i++)
             {
                 newPoints[i] = new Vector2(collider.points[i].x, -1 * collider.points[i].y);
             }
@@ -388,7 +387,7 @@ public class GameController : MonoBehaviour
 
         // The orientation of the first corner (the placed tile) decides whether the highlight is
         // flipped.
-        TriangleOrientation itemOrientation = tile1.GetComponent<InGameTriangleTile>().GetTriangleOrientation();
+        TriangleOrientation itemOrientation = tile1.GetTriangleOrientation();
 
         _winHighlight.transform.localPosition = new Vector3(midX, midY);
 

@@ -33,9 +33,7 @@ public class LinearAnimation
             return;
 
         var elapsed = DateTime.Now - _startTime;
-        var progress = 1.0;
-
-        progress = elapsed.TotalSeconds / _durationInSeconds;
+        var progress = elapsed.TotalSeconds / _durationInSeconds;
         if (progress > 1.0)
         {
             IsFinished = true;

@@ -29,7 +29,7 @@ public class PackCounterScript : MonoBehaviour
 		if(PlayerState.Instance.PackCount > 99)
 		{	packCountText = "99+";
 		}
-		return (packCountText);
+		return packCountText;
 	}
 
 	public void AddPacks(int n)
@@ -51,14 +51,12 @@ public class PackCounterScript : MonoBehaviour
 
 		CommonGameState.Instance.PackOpenAnimationIsActive = true;
 
-		string eventName = "pack_opened";
 		// Collection size is sent before the pack is opened, so it does not include this pack's
 		// contents.
-		AnalyticsEvent.Custom(eventName, new Dictionary<string, object> { { "collection_Size", PlayerState.Instance.Collection.Count } });
+		AnalyticsEvent.Custom("pack_opened", new Dictionary<string, object> { { "collection_Size", PlayerState.Instance.Collection.Count } });
 
 		// The pack is spent before its contents are made.
 		PlayerState.Instance.PackCount--;
-		bool legendaryIsAvailable = SkinResource.Instance.AllSkins.Where(s => s.Rarity == Skin.SkinRarity.Legendary && !PlayerState.Instance.Collection.ContainsKey(s.Name)).Count() > 0;
 		var pack = PackHelper.OpenPack(SkinResource.Instance.AllSkins.ToArray(), PlayerState.Instance);
 		PackContentsDisplayHelper.Instance.Display(pack);
 

@@ -158,8 +158,7 @@ public class PreviewScreen : MonoBehaviour
     {
         get
         {
-            var isFavorite = PlayerState.Instance.SkinFavorite1.Name == PreviewSkin.Name || PlayerState.Instance.SkinFavorite2.Name == PreviewSkin.Name;
-            return isFavorite;
+            return PlayerState.Instance.SkinFavorite1.Name == PreviewSkin.Name || PlayerState.Instance.SkinFavorite2.Name == PreviewSkin.Name;
         }
     }
 

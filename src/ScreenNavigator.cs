@@ -93,8 +93,6 @@ public class ScreenNavigator : NavigationScreenBase
 		PlayerState.Instance.GameStarts++;
 		SetupSwipeGestures(SwipeGestureRecognizerDirection.Up, SwipeGestureRecognizerDirection.Down, SwipeGestureRecognizerDirection.Left, SwipeGestureRecognizerDirection.Right);
 		
-		// This scale is computed but not used below.
-		Vector3 scale = new Vector3(ViewPortRect.width / 1000, ViewPortRect.height / 2000, 1);
 		foreach (var s in Screens)
 		{	var t = s.GetComponent<RectTransform>();
 			if (t != null)
@@ -259,7 +257,7 @@ public class ScreenNavigator : NavigationScreenBase
 			}
 
 			if(_unSnapped)
-			{	if ((_lastLocation - VirtualSpace.transform.localPosition).magnitude >= -0 && !AutoNavigating)
+			{	if ((_lastLocation - VirtualSpace.transform.localPosition).magnitude >= 0 && !AutoNavigating)
 				{	var pos = VirtualSpace.transform.localPosition;
 					// disp.x of 0 gives an infinite ratio, and 0/0 gives NaN; NaN results are
 					// skipped below.
@@ -267,8 +265,8 @@ public class ScreenNavigator : NavigationScreenBase
 					// cos(2θ) is 1 along an axis and 0 on a diagonal, so diagonal drags are pulled
 					// toward the target.
 					var thetaModifier = Math.Abs(Math.Cos(theta * 2));
-					float newX = targetPos.x + (pos.x - targetPos.x) * (float)(thetaModifier);
-					float newY = targetPos.y + (pos.y - targetPos.y) * (float)(thetaModifier);
+					float newX = targetPos.x + (pos.x - targetPos.x) * (float)thetaModifier;
+					float newY = targetPos.y + (pos.y - targetPos.y) * (float)thetaModifier;
 					// Left drift is kept to one viewport width, or pinned if the anchor cannot
 					// move left; the other branches do the same per direction.
 					if (disp.x < 0 && Math.Abs(disp.x) > Math.Abs(disp.y))

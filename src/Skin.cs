@@ -23,10 +23,8 @@ public class Skin
     {
         get
         {
-            bool isFavorite = PlayerState.Instance.SkinFavorite1.Name == Name ||
+            return PlayerState.Instance.SkinFavorite1.Name == Name ||
                 PlayerState.Instance.SkinFavorite2.Name == Name;
-
-            return isFavorite;
         }
     }
 
