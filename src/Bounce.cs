@@ -36,7 +36,7 @@ public class Bounce : MonoBehaviour
             {
                 this.gameObject.transform.localPosition = new Vector3(this.gameObject.transform.localPosition.x, this.floor);
 
-                Single v = rigidbody2d.velocity.y * -1 * BounceRatio;
+                float v = rigidbody2d.velocity.y * -1 * BounceRatio;
 
                 if(BounceCount >= NewBounceCount)
                 {

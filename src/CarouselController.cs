@@ -22,7 +22,7 @@ public class CarouselController : MonoBehaviour {
             int min = _currentPanel;
 
             foreach (CarouselPanel panel in panels)
-                min = Mathf.Min(min, panel.Position); ;
+                min = Mathf.Min(min, panel.Position);
 
             return min;
         }

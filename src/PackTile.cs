@@ -8,7 +8,7 @@ public class PackTile : CollectionTile
     public TrianglePreviewGlowChangeScript Glow;
     public Text MessageTextBox;
 
-    private Dictionary<int, String> _statusText = new Dictionary<int, string>();
+    private Dictionary<int, string> _statusText = new Dictionary<int, string>();
 
     void Start()
     {
@@ -31,7 +31,7 @@ public class PackTile : CollectionTile
 
         // The status text comes from how many times the skin has been collected. Legendary skins
         // always read "LEGENDARY!".
-        string status = string.Empty.ToUpper();
+        string status = string.Empty;
 
         if (skin.Rarity == Skin.SkinRarity.Legendary)
         {

@@ -60,7 +60,7 @@ public class RestApiHelper : MonoBehaviour
             UserId = userId
         };
 
-        byte[] plainTextBytes = System.Text.Encoding.UTF8.GetBytes(JsonUtility.ToJson(authParts));
+        byte[] plainTextBytes = Encoding.UTF8.GetBytes(JsonUtility.ToJson(authParts));
         string authText = "Bearer " + Convert.ToBase64String(plainTextBytes);
 
         request.SetRequestHeader("Authorization", authText);
@@ -74,12 +74,12 @@ public class RestApiHelper : MonoBehaviour
         else
         {
             // dig to the object data
-            GetBlobResponse response = Newtonsoft.Json.JsonConvert.DeserializeObject<GetBlobResponse>(request.downloadHandler.text);
+            GetBlobResponse response = JsonConvert.DeserializeObject<GetBlobResponse>(request.downloadHandler.text);
 
             if (response.Count > 0)
             {
-                string playerDataJson = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(response.Values[0]);
-                PlayerData data = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(playerDataJson);
+                string playerDataJson = JsonConvert.DeserializeObject<string>(response.Values[0]);
+                PlayerData data = JsonConvert.DeserializeObject<PlayerData>(playerDataJson);
                 PlayerState.Instance.SetData(data);
             }
         }
@@ -95,7 +95,7 @@ public class RestApiHelper : MonoBehaviour
     {
         // serialize the player data
         string jsonData = JsonConvert.SerializeObject(data);
-        byte[] bodyBytes = System.Text.Encoding.UTF8.GetBytes(jsonData);
+        byte[] bodyBytes = Encoding.UTF8.GetBytes(jsonData);
 
         // setup request
         string functionKey = @"<STORE_BLOB_FUNCTION_KEY>";
@@ -113,7 +113,7 @@ public class RestApiHelper : MonoBehaviour
             Version = Application.version
         };
 
-        byte[] plainTextBytes = System.Text.Encoding.UTF8.GetBytes(JsonUtility.ToJson(authParts));
+        byte[] plainTextBytes = Encoding.UTF8.GetBytes(JsonUtility.ToJson(authParts));
         string authText = "Bearer " + Convert.ToBase64String(plainTextBytes);
 
         request.SetRequestHeader("Authorization", authText);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -28,14 +29,14 @@ public class RobotPlayer : BaseGamePlayer
     /// </summary>
     private class MoveTracker
     {
-        private System.Collections.Generic.List<BoardTriangle> _winningMoves = new System.Collections.Generic.List<BoardTriangle>(30);
-        private System.Collections.Generic.List<BoardTriangle> _goodMoves = new System.Collections.Generic.List<BoardTriangle>(30);
-        private System.Collections.Generic.List<BoardTriangle> _indeterminantMoves = new System.Collections.Generic.List<BoardTriangle>(30);
-        private System.Collections.Generic.List<BoardTriangle> _badMoves = new System.Collections.Generic.List<BoardTriangle>(30);
+        private List<BoardTriangle> _winningMoves = new List<BoardTriangle>(30);
+        private List<BoardTriangle> _goodMoves = new List<BoardTriangle>(30);
+        private List<BoardTriangle> _indeterminantMoves = new List<BoardTriangle>(30);
+        private List<BoardTriangle> _badMoves = new List<BoardTriangle>(30);
         
     private System.Random _random = new System.Random();
 
-    public System.Collections.Generic.IList<BoardTriangle> IndeterminantMoves
+    public IList<BoardTriangle> IndeterminantMoves
     {
        get { return _indeterminantMoves; }
     }
@@ -58,9 +59,7 @@ public class RobotPlayer : BaseGamePlayer
             Func<bool> IsThisADumbMove = () =>
             {
                 //get a value between 0 and 1 and see if it's greater or less than our threshold
-                bool dumbMove = _random.NextDouble() < chanceOfMistake;
-
-                return dumbMove;
+                return _random.NextDouble() < chanceOfMistake;
             };
 
             // Top buckets are taken unless a mistake is rolled; the lower two are taken only when
@@ -224,7 +223,7 @@ public class RobotPlayer : BaseGamePlayer
         // The pick is made at once, but the move is made from a coroutine after a delay.
         MainThread.Run(DoMove);
     }
-    private System.Collections.IEnumerator DoMove()
+    private IEnumerator DoMove()
     {
         // A fixed pause before the robot moves; by then the pick may no longer be a valid move,
         // and TryMove then just returns false.

@@ -73,8 +73,8 @@ namespace AssemblyCSharp
 			// yields -1, 0 or 1.
 			do
 			{
-				xRand = Mathf.FloorToInt(UnityEngine.Random.Range(-1, 2));
-				yRand = Mathf.FloorToInt(UnityEngine.Random.Range(-1, 2));
+				xRand = UnityEngine.Random.Range(-1, 2);
+				yRand = UnityEngine.Random.Range(-1, 2);
 			}
 			while (xRand == 0 && yRand == 0);
 			_placeAnimation.OnAnimate += (d) =>
